@@ -1,0 +1,7 @@
+using System;
+
+[Serializable]
+public class Damagable
+{
+	public float armorFactor = 1f;
+}

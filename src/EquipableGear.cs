@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class EquipableGear : MonoBehaviour
+{
+	public float damageFactor;
+}
