@@ -377,21 +377,22 @@ public class Inventory
 			{
 				try
 				{
-					if(items[index].attatchSlots[i] != Pickup.AttatchSlot.None)
-						i--;
-					if(items[index].attatchSlots[i] != Pickup.AttatchSlot.None)
-						i--;
-					if(items[index].attatchSlots[i] != Pickup.AttatchSlot.None)
-						i--;
+					int j = i;
+					if(items[index].attatchSlots[j] != Pickup.AttatchSlot.None)
+						j--;
+					if(items[index].attatchSlots[j] != Pickup.AttatchSlot.None)
+						j--;
+					if(items[index].attatchSlots[j] != Pickup.AttatchSlot.None)
+						j--;
 
-					items[index].attatchSlots.RemoveAt(i);
-					items[index].equipedSlots.RemoveAt(i);
+					items[index].attatchSlots.RemoveAt(j);
+					items[index].equipedSlots.RemoveAt(j);
 					items[index].m_quanitity = items[index].m_quanitity.Dec();
 				}
 				catch
 				{
-					Debug.LogWarning("Something went wrong removing items. You could be reloading two guns at the same time. If unsure why you get this, please contact your local Robin!" + Environment.NewLine + "Successfuly removed: " + originalAmount);
-					return originalAmount;
+					Debug.LogWarning("Something went wrong removing items. You could be reloading two guns at the same time. If unsure why you get this, please contact your local Robin!" + Environment.NewLine + "Successfuly removed: " + (originalAmount - items[index].m_quanitity));
+					return originalAmount - items[index].m_quanitity;
 				}
 			}
 		}
@@ -743,7 +744,8 @@ public class Inventory
 
 	public void SwapWeapons(Pickup.EquipSlots slot01, Pickup.EquipSlots slot02)
 	{
-		if(CanSwap(slot01, GetEquipmentInSlot(slot02).equipSlots) == Pickup.EquipSlots.None)
+		Pickup game2 = GetEquipmentInSlot(slot02);
+		if(game2 && CanSwap(slot01, game2.equipSlots) == Pickup.EquipSlots.None)
 			return;
 
 		Pickup game1; 

@@ -101,6 +101,20 @@ public class InventoryTests
 		Assert.Equal(3, removed);
 		Assert.Contains("Warning: Something went wrong removing items", log);
 		Assert.Equal(0, Inventory.items[Program.Ammo].m_quanitity);
+
+		Program.PickUp(Inventory, Program.Rifle);
+		Program.PickUp(Inventory, Program.Rifle);
+		Inventory.AddItem(Program.Scope, 2);
+		Inventory.Attatch(Program.Scope, Pickup.EquipSlots.WeaponSlot01);
+		Inventory.Attatch(Program.Scope, Pickup.EquipSlots.WeaponSlot02);
+		Inventory.Detatch(Pickup.EquipSlots.WeaponSlot01, Pickup.AttatchSlot.Sight);
+
+		log = Log(() => removed = Inventory.RemoveItem(Program.Scope, 2));
+
+		Assert.Equal(1, removed);
+		Assert.Contains("Successfuly removed: 1", log);
+		Assert.Equal(1, Inventory.items[Program.Scope].m_quanitity);
+		Assert.NotNull(Inventory.GetAttatchmentInSlot(Pickup.EquipSlots.WeaponSlot02, Pickup.AttatchSlot.Sight));
 	}
 
 	[Fact]
@@ -213,7 +227,7 @@ public class InventoryTests
 	}
 
 	[Fact]
-	public void SwapWeaponsRefusesASlotTheWeaponCantGoIn()
+	public void SwapWeaponsRefusesASlotTheWeaponCantGoInAndFillsAnEmptyOne()
 	{
 		Program.PickUp(Inventory, Program.Rifle);
 		Inventory.AddItem(Program.Pistol, 1);
@@ -223,6 +237,11 @@ public class InventoryTests
 
 		Assert.Equal("Rifle", Inventory.GetEquipmentInSlot(Pickup.EquipSlots.WeaponSlot01).name);
 		Assert.Equal("Pistol", Inventory.GetEquipmentInSlot(Pickup.EquipSlots.WeaponSlot03).name);
+
+		Inventory.SwapWeapons(Pickup.EquipSlots.WeaponSlot03, Pickup.EquipSlots.WeaponSlot02);
+
+		Assert.Equal("Pistol", Inventory.GetEquipmentInSlot(Pickup.EquipSlots.WeaponSlot02).name);
+		Assert.Null(Inventory.GetEquipmentInSlot(Pickup.EquipSlots.WeaponSlot03));
 	}
 
 	[Fact]
