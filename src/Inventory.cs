@@ -80,7 +80,7 @@ public class Inventory
 	{
 		List<int> res = new List<int>();
 
-		for(int i = 0; i < m_allGrenades.Count; i = i.Inc())
+		for(int i = 0; i < m_allGrenades.Count; i++)
 		{
 			if(items[m_allGrenades[i]].m_quanitity > 0)
 				res.Add(m_allGrenades[i]);
@@ -188,7 +188,7 @@ public class Inventory
 	public void RemoveAllAttatchmentsFromSlot(Pickup.EquipSlots slot)
 	{
 		var attbuildings = Player.localPlayer.m_inventory.GetAllAttatchedSlots(slot);
-		for(int a = 0; a < attbuildings.Length; a = a.Inc())
+		for(int a = 0; a < attbuildings.Length; a++)
 		{
 			Player.localPlayer.m_inventory.Detatch(slot, attbuildings[a]);
 		}
@@ -354,7 +354,7 @@ public class Inventory
 	{
 		try
 		{
-			items[index].m_quanitity = items[index].m_quanitity.Inc(amount);
+			items[index].m_quanitity += amount;
 		}
 		catch
 		{
@@ -387,7 +387,7 @@ public class Inventory
 
 					items[index].attatchSlots.RemoveAt(j);
 					items[index].equipedSlots.RemoveAt(j);
-					items[index].m_quanitity = items[index].m_quanitity.Dec();
+					items[index].m_quanitity--;
 				}
 				catch
 				{
@@ -420,7 +420,7 @@ public class Inventory
 				{
 					items[itemindex].equipedSlots.RemoveAt(i);
 					items[itemindex].attatchSlots.RemoveAt(i);
-					items[itemindex].m_quanitity = items[itemindex].m_quanitity.Dec();
+					items[itemindex].m_quanitity--;
 					return;
 				}
 			}
@@ -561,7 +561,7 @@ public class Inventory
 		for(int i = 0; i < items[index].m_quanitity; i++)
 		{
 			if(items[index].equipedSlots[i] == Pickup.EquipSlots.None)
-				count = count.Inc();
+				count++;
 		}
 
 		return count;
@@ -583,7 +583,7 @@ public class Inventory
 			{
 				items[index].equipedSlots[i] = Pickup.EquipSlots.ThrowableSlot;
 
-				currentCount = currentCount.Inc();
+				currentCount++;
 			}
 		}
 	}
@@ -601,16 +601,16 @@ public class Inventory
 			{
 				items[index].equipedSlots[i] = Pickup.EquipSlots.None;
 
-				currentCount = currentCount.Inc();
+				currentCount++;
 			}
 		}
 	}
 
 	public int GetTypeInThrowSlot()
 	{
-		for(int a = 0; a < items.Length; a = a.Inc())
+		for(int a = 0; a < items.Length; a++)
 		{
-			for(int b = 0; b < items[a].equipedSlots.Count; b = b.Inc())
+			for(int b = 0; b < items[a].equipedSlots.Count; b++)
 			{
 				if(items[a].equipedSlots[b] == Pickup.EquipSlots.ThrowableSlot)
 					return a;
@@ -627,7 +627,7 @@ public class Inventory
 		for(int i = 0; i < items[index].equipedSlots.Count; i++)
 		{
 			if(items[index].equipedSlots[i] == Pickup.EquipSlots.ThrowableSlot)
-				itemCountInThrowSlot = itemCountInThrowSlot.Inc();
+				itemCountInThrowSlot++;
 		}
 
 		return itemCountInThrowSlot;
@@ -987,7 +987,7 @@ public class Inventory
 					}
 					else
 					{
-						for(int j = 0; j < HowManyExistsInInventoryOfType(i); j = j.Inc())
+						for(int j = 0; j < HowManyExistsInInventoryOfType(i); j++)
 						{
 							res.Add(items[i]);
 						}
@@ -1023,7 +1023,7 @@ public class Inventory
 					}
 					else
 					{
-						for(int j = 0; j < HowManyExistsInInventoryOfType(i); j = j.Inc())
+						for(int j = 0; j < HowManyExistsInInventoryOfType(i); j++)
 						{
 							res.Add(items[i]);
 						}
@@ -1066,7 +1066,7 @@ public class Inventory
 		for(int j = 0; j < items[index].attatchSlots.Count; j++)
 		{
 			if(items[index].attatchSlots[j] == Pickup.AttatchSlot.None && items[index].equipedSlots[j] == Pickup.EquipSlots.None)
-				number = number.Inc();
+				number++;
 		}
 
 		return number;
