@@ -128,10 +128,10 @@ public class Inventory
 			player.m_interactionHandler.Drop(equippedweapon.m_itemIndex, GetCountInThrowSlot(equippedweapon.m_itemIndex), true, Pickup.EquipSlots.ThrowableSlot);
 		
 		// Backpack Items
-		Item[] items = ItemCount();
-		for(int i = 0; i < items.Length; i++)
+		Item[] backpackItems = ItemCount();
+		for(int i = 0; i < backpackItems.Length; i++)
 		{
-			player.m_interactionHandler.Drop(items[i].m_index, items[i].m_quanitity, true);
+			player.m_interactionHandler.Drop(backpackItems[i].m_index, backpackItems[i].m_quanitity, true);
 		}
 	}
 
@@ -143,13 +143,13 @@ public class Inventory
 
 	public Pickup GetFirstGrenade(out int quanitity)
 	{
-		Item[] items = ItemCount();
-		for(int i = 0; i < items.Length; i++)
+		Item[] backpackItems = ItemCount();
+		for(int i = 0; i < backpackItems.Length; i++)
 		{
-			if(GetPickupFromIndex(items[i].m_index).gameObject.GetComponent<Grenade>())
+			if(GetPickupFromIndex(backpackItems[i].m_index).gameObject.GetComponent<Grenade>())
 			{
-				quanitity = items[i].m_quanitity;
-				return GetPickupFromIndex(items[i].m_index);
+				quanitity = backpackItems[i].m_quanitity;
+				return GetPickupFromIndex(backpackItems[i].m_index);
 			}
 		}
 
@@ -187,10 +187,10 @@ public class Inventory
 
 	public void RemoveAllAttatchmentsFromSlot(Pickup.EquipSlots slot)
 	{
-		var attbuildings = Player.localPlayer.m_inventory.GetAllAttatchedSlots(slot);
-		for(int a = 0; a < attbuildings.Length; a++)
+		var allAttatched = Player.localPlayer.m_inventory.GetAllAttatchedSlots(slot);
+		for(int a = 0; a < allAttatched.Length; a++)
 		{
-			Player.localPlayer.m_inventory.Detatch(slot, attbuildings[a]);
+			Player.localPlayer.m_inventory.Detatch(slot, allAttatched[a]);
 		}
 	}
 
@@ -637,10 +637,10 @@ public class Inventory
 
 	public bool SwapAttatchments(Pickup.EquipSlots slot01, Pickup.EquipSlots slot02, Pickup.AttatchSlot attatchSlot)
 	{
-		Pickup game1 = GetEquipmentInSlot(slot01);
-		Pickup game2 = GetEquipmentInSlot(slot02);
+		Pickup equipment1 = GetEquipmentInSlot(slot01);
+		Pickup equipment2 = GetEquipmentInSlot(slot02);
 
-		if(!game1 || !game2)
+		if(!equipment1 || !equipment2)
 			return false;
 
 		Pickup attatch1 = GetAttatchmentInSlot(slot01, attatchSlot);
@@ -744,15 +744,15 @@ public class Inventory
 
 	public void SwapWeapons(Pickup.EquipSlots slot01, Pickup.EquipSlots slot02)
 	{
-		Pickup game2 = GetEquipmentInSlot(slot02);
-		if(game2 && CanSwap(slot01, game2.equipSlots) == Pickup.EquipSlots.None)
+		Pickup equipment2 = GetEquipmentInSlot(slot02);
+		if(equipment2 && CanSwap(slot01, equipment2.equipSlots) == Pickup.EquipSlots.None)
 			return;
 
-		Pickup game1; 
+		Pickup equipment1; 
 
-		game1 = GetEquipmentInSlot(slot01);
-		if(game1)
-			if(CanSwap(slot02, game1.equipSlots) == Pickup.EquipSlots.None)
+		equipment1 = GetEquipmentInSlot(slot01);
+		if(equipment1)
+			if(CanSwap(slot02, equipment1.equipSlots) == Pickup.EquipSlots.None)
 				return;
 
 		Debug.Log("Should Swap " + slot01 + " : " + slot02);
@@ -767,8 +767,8 @@ public class Inventory
 	/// </summary>
 	private void ChangeEquipSlot(Pickup.EquipSlots slot01, Pickup.EquipSlots slot02)
 	{
-		int game1Index = -1;
-		int game1Slot = -1;
+		int equipment1Index = -1;
+		int equipment1Slot = -1;
 
 		for(int i = 0; i < items.Length; i++)
 		{
@@ -776,37 +776,37 @@ public class Inventory
 			{
 				if(items[i].equipedSlots[j] == slot01 && items[i].m_quanitity > 0 && items[i].attatchSlots[j] == Pickup.AttatchSlot.None)
 				{
-					game1Index = i;
-					game1Slot = j;
+					equipment1Index = i;
+					equipment1Slot = j;
 				}
 			}
 		}
 
-		int game2Index = -1;
-		int game2Slot = -1;
+		int equipment2Index = -1;
+		int equipment2Slot = -1;
 		for(int i = 0; i < items.Length; i++)
 		{
 			for(int j = 0; j < items[i].equipedSlots.Count; j++)
 			{
 				if(items[i].equipedSlots[j] == slot02 && items[i].m_quanitity > 0 && items[i].attatchSlots[j] == Pickup.AttatchSlot.None)
 				{
-					game2Index = i;
-					game2Slot = j;
+					equipment2Index = i;
+					equipment2Slot = j;
 				}
 			}
 		}
 
-		Debug.Log(slot02 + " " + game2Index + " : " + game2Slot + ".");
+		Debug.Log(slot02 + " " + equipment2Index + " : " + equipment2Slot + ".");
 
-		if(game1Index != -1)
-			items[game1Index].equipedSlots[game1Slot] = slot02;
+		if(equipment1Index != -1)
+			items[equipment1Index].equipedSlots[equipment1Slot] = slot02;
 
-		if(game2Slot != -1)
-			items[game2Index].equipedSlots[game2Slot] = slot01;
+		if(equipment2Slot != -1)
+			items[equipment2Index].equipedSlots[equipment2Slot] = slot01;
 
 		int ammo;
 		int firemode;
-		GameObject wepp;
+		GameObject weapon;
 
 		switch(slot01)
 		{
@@ -814,7 +814,7 @@ public class Inventory
 			{
 				ammo = weapon02Ammo;
 				firemode = weapon02FireMode;
-				wepp = weapon02;
+				weapon = weapon02;
 				switch(slot02)
 				{
 					case Pickup.EquipSlots.WeaponSlot01:
@@ -826,7 +826,7 @@ public class Inventory
 						weapon01FireMode = firemode;
 
 						weapon02 = weapon01;
-						weapon01 = wepp;
+						weapon01 = weapon;
 						break;
 					}
 					case Pickup.EquipSlots.WeaponSlot03:
@@ -838,7 +838,7 @@ public class Inventory
 						weapon03FireMode = firemode;
 
 						weapon02 = weapon03;
-						weapon03 = wepp;
+						weapon03 = weapon;
 						break;
 					}
 				}
@@ -848,7 +848,7 @@ public class Inventory
 			{
 				ammo = weapon01Ammo;
 				firemode = weapon01FireMode;
-				wepp = weapon01;
+				weapon = weapon01;
 				switch(slot02)
 				{
 					case Pickup.EquipSlots.WeaponSlot02:
@@ -860,7 +860,7 @@ public class Inventory
 						weapon02FireMode = firemode;
 
 						weapon01 = weapon02;
-						weapon02 = wepp;
+						weapon02 = weapon;
 						break;
 					}
 					case Pickup.EquipSlots.WeaponSlot03:
@@ -872,7 +872,7 @@ public class Inventory
 						weapon03FireMode = firemode;
 
 						weapon01 = weapon03;
-						weapon03 = wepp;
+						weapon03 = weapon;
 						break;
 					}
 				}
@@ -882,7 +882,7 @@ public class Inventory
 			{
 				ammo = weapon03Ammo;
 				firemode = weapon03FireMode;
-				wepp = weapon03;
+				weapon = weapon03;
 				switch(slot02)
 				{
 					case Pickup.EquipSlots.WeaponSlot01:
@@ -894,7 +894,7 @@ public class Inventory
 						weapon01FireMode = firemode;
 
 						weapon03 = weapon01;
-						weapon01 = wepp;
+						weapon01 = weapon;
 						break;
 					}
 					case Pickup.EquipSlots.WeaponSlot02:
@@ -906,7 +906,7 @@ public class Inventory
 						weapon02FireMode = firemode;
 
 						weapon03 = weapon02;
-						weapon02 = wepp;
+						weapon02 = weapon;
 						break;
 					}
 				}
