@@ -137,8 +137,7 @@ public class Inventory
 
 	public Pickup GetFirstGrenade()
 	{
-		int useless;
-		return GetFirstGrenade(out useless);
+		return GetFirstGrenade(out _);
 	}
 
 	public Pickup GetFirstGrenade(out int quanitity)
@@ -537,8 +536,7 @@ public class Inventory
 
 	public Pickup.AttatchSlot[] GetAllAttatchedSlots(Pickup.EquipSlots slot)
 	{
-		int[] useless;
-		return GetAllAttatchedSlots(slot, out useless);
+		return GetAllAttatchedSlots(slot, out _);
 	}
 
 	public Pickup GetAttatchmentInSlot(Pickup.EquipSlots equipSlot, Pickup.AttatchSlot slot)
@@ -748,9 +746,7 @@ public class Inventory
 		if(equipment2 && CanSwap(slot01, equipment2.equipSlots) == Pickup.EquipSlots.None)
 			return;
 
-		Pickup equipment1; 
-
-		equipment1 = GetEquipmentInSlot(slot01);
+		Pickup equipment1 = GetEquipmentInSlot(slot01);
 		if(equipment1)
 			if(CanSwap(slot02, equipment1.equipSlots) == Pickup.EquipSlots.None)
 				return;
